@@ -484,7 +484,7 @@ public class Game : MonoBehaviour {
 	public bool CheckIsInsideGrid(Vector2 pos) {
 		// y has no upper bound, so positions above the grid, such as the spawn row 28, count as
 		// inside.
-		return ((int)pos.x >= 0 && (int)pos.x < gridWidth && (int)pos.y > 0);
+		return ((int)pos.x >= 0 && (int)pos.x < gridWidth && (int)pos.y >= 0);
 	}
 	
 	// round a Vector2 to the closest whole number

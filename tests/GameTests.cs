@@ -96,6 +96,7 @@ public class GameTests {
 		Assert.Equal (0, piece.transform.Cast<Transform> ().Min (m => Mathf.Round (m.position.x)));
 		Drop ();
 		Assert.False (piece.enabled);
+		Assert.Equal (0, Bottom (piece));
 
 		FillRow (5, 1);
 		Tetromino next = Active ();
