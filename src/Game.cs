@@ -92,6 +92,7 @@ public class Game : MonoBehaviour {
 	private googlePlayServicesComponent m_googlePlayComponent;
 
 	public void achivButton(){
+		Social.ShowAchievementsUI ();
 	}
 	public void leaderButton(){
 
@@ -105,8 +106,14 @@ public class Game : MonoBehaviour {
 	}
 
 	private void GetTheAchiv(string id){
+		Social.ReportProgress (id, 100.0f, (bool success) => {
+			Debug.Log ("ReportProgress " + id + " " + success);
+		});
 	}
 	public void AddNewRecord(){
+		Social.ReportScore (m_currentScore, leaderbord, (bool success) => {
+			Debug.Log ("ReportScore " + success);
+		});
 	}
 	void Start()
 	{

@@ -131,6 +131,16 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void ScoresOf1000And2000UnlockTheirAchievementsOnce () {
+		Social.achievements.Clear ();
+		ClearFourRows ();
+		ClearFourRows ();
+		Assert.Equal (new[] { "ACHIEVEMENT_ID_1 100", "ACHIEVEMENT_ID_2 100" }, Social.achievements);
+		Frame (KeyCode.P);
+		Assert.Contains ("ACHIEVEMENT_ID_2 100", Output (() => Program.Click ('a')));
+	}
+
+	[Fact]
 	public void PAndThePauseButtonPauseAndResume () {
 		Frame (KeyCode.P);
 		Assert.Equal ("GAME PAUSED", m_game.m_menuTitleText.text);
