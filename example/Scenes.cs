@@ -75,15 +75,14 @@ public static class Scenes {
 		game.m_menuPausedScore = AddText (game.m_menuCanvas, "Score");
 		game.m_buttonResume = AddButton (game.m_menuCanvas, "[r] Resume", game.PauseClick);
 		game.m_buttonRestart = AddButton (game.m_menuCanvas, "[n] Restart", game.RestartGame);
-		AddServices ();
-		AddButton (game.m_menuCanvas, "[m] Main menu", game.MainMenu);
+		AddButton (game.m_menuCanvas, "[m] Main menu", AddServices ().ShowImmed).onClick.AddListener (game.MainMenu);
 		game.m_buttonLeaderTop = AddButton (game.m_menuCanvas, "[l] Leaderboard", game.leaderButton);
 		AddButton (game.m_menuCanvas, "[a] Achievements", game.achivButton);
 	}
 
-	private static void AddServices () {
+	private static googleAdmob AddServices () {
 		new GameObject ("Google Play").AddComponent<googlePlayServicesComponent> ();
-		new GameObject ("AdMob").AddComponent<googleAdmob> ();
+		return new GameObject ("AdMob").AddComponent<googleAdmob> ();
 	}
 
 	private static destroyMino AddMino (GameObject effect, Transform parent, float x, float y) {

@@ -35,6 +35,11 @@ public class googleAdmob : MonoBehaviour
 
 	public void ShowImmed()
 	{
+		InterstitialAd interstitial = new InterstitialAd(m_gameOverAD);
+
+		AdRequest request = new AdRequest.Builder().Build();
+		interstitial.LoadAd(request);
+		interstitial.Show();
 	}
 
 	void Update()

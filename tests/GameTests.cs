@@ -185,9 +185,9 @@ public class GameTests {
 	}
 
 	[Fact]
-	public void MainMenuLoadsTheMenu () {
+	public void MainMenuShowsTheGameOverAdAndLoadsTheMenu () {
 		EndGame ();
-		Program.Click ('m');
+		Assert.Contains ("Ad interstitial ca-app-pub-0000000000000000/0000000000", Output (() => Program.Click ('m')));
 		Frame ();
 		Assert.NotNull (Object.FindObjectOfType<MenuSystem> ());
 	}
