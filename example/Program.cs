@@ -6,8 +6,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The start, the host's part: it loads the menu and runs the player loop at about 30 frames a
-/// second. The arrows and P are the game's keys, a button's letter clicks it, and the screen is
-/// printed again whenever it changes.
+/// second, taking one key a frame. The arrows and P are the game's keys, a button's letter clicks
+/// it, and the screen is printed again whenever it changes.
 /// </summary>
 public static class Program {
 
@@ -16,7 +16,7 @@ public static class Program {
 		Player.Load ("GameOver");
 		string last = null;
 		while (Player.running) {
-			while (!Console.IsInputRedirected && Console.KeyAvailable) {
+			if (!Console.IsInputRedirected && Console.KeyAvailable) {
 				Press (Console.ReadKey (true));
 			}
 			Player.Frame (1 / 30f);
