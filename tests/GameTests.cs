@@ -212,6 +212,13 @@ public class GameTests {
 	}
 
 	[Fact]
+	public void TheScreenShowsThePiecesTheFieldAndTheHud () {
+		string screen = Program.Screen ();
+		Assert.Equal (8, screen.Count (c => c == '#'));
+		Assert.Contains ("+----------+\nScore: 0\nLevel: 0\nLines: 0\n[s] Pause", screen);
+	}
+
+	[Fact]
 	public void AnEffectPlaysItsSoundAfterItsOffsetThenDies () {
 		Object.FindObjectOfType<destroyMino> ().Destroy_Mino ();
 		Frame ();
