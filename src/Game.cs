@@ -96,10 +96,12 @@ public class Game : MonoBehaviour {
 	}
 	public void leaderButton(){
 
-		// If the component is not found yet, this click only looks it up, and the leaderboard
-		// opens on a later click.
+		// If the component is not found yet, this click looks it up first.
 		if (m_googlePlayComponent == null) {
 			m_googlePlayComponent = FindObjectOfType<googlePlayServicesComponent> ();
+			if (m_googlePlayComponent != null) {
+				m_googlePlayComponent.leaderButton ();
+			}
 		} else {
 			m_googlePlayComponent.leaderButton ();
 		}

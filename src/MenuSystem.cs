@@ -25,6 +25,9 @@ public class MenuSystem : MonoBehaviour {
 			m_googlePlayServicesComponent.leaderButton ();
 		} else {
 			m_googlePlayServicesComponent = FindObjectOfType<googlePlayServicesComponent> ();
+			if (m_googlePlayServicesComponent != null) {
+				m_googlePlayServicesComponent.leaderButton ();
+			}
 		}
 	}
 
@@ -57,13 +60,14 @@ public class MenuSystem : MonoBehaviour {
 					{
 						if(m_iterator % 2 == 1)
 						{
-							m_mino[m_iterator++].Destroy_Mino();
+							m_mino[m_iterator].Destroy_Mino();
 						}
 						else
 						{
-							Destroy(m_mino[m_iterator++].gameObject);
+							Destroy(m_mino[m_iterator].gameObject);
 						}
 					}
+					m_iterator++;
 				} else {
 					m_delayDestroyMinoCount += Time.deltaTime;
 				}

@@ -200,6 +200,8 @@ public class GameTests {
 		Program.Click ('q');
 		Assert.False (Player.running);
 		Player.running = true;
+		Object.Destroy (Object.FindObjectOfType<MenuSystem> ().m_mino[3].gameObject);
+		Frame ();
 
 		Program.Click ('n');
 		List<int> minos = new List<int> ();
@@ -207,7 +209,7 @@ public class GameTests {
 			minos.Add (Object.FindObjectsOfType<destroyMino> ().Length);
 			Frame ();
 		}
-		Assert.Equal (Enumerable.Range (4, 11).Reverse (), minos.Distinct ());
+		Assert.Equal (Enumerable.Range (4, 10).Reverse (), minos.Distinct ());
 		Assert.NotNull (Object.FindObjectOfType<Game> ());
 	}
 
