@@ -559,7 +559,7 @@ public class Game : MonoBehaviour {
 		{
 			m_gameStarted = true;
 			//Load random tetronimo
-			GameObject nextTetormino = (GameObject)Instantiate(Resources.Load(GetRandomTetromino(), typeof(GameObject)), new Vector2(5, 28), Quaternion.identity);
+			Instantiate(Resources.Load(GetRandomTetromino(), typeof(GameObject)), new Vector2(5, 28), Quaternion.identity);
 			
 			m_previewTetromino = (GameObject)Instantiate(Resources.Load(GetRandomTetromino(), typeof(GameObject)), m_previewTetrominoPosition, Quaternion.identity);
 			m_previewTetromino.GetComponent<Tetromino>().enabled = false; // disable script
